@@ -83,10 +83,10 @@ namespace QuaraNo.Common.Pool
 
         public T GetObject()
         {
-            // A pool with a zero maximum, including the default unbounded constructor, never takes
-            // from or adds to the queue here; each call builds a fresh object with no pool
+            // A pool with a zero minimum and maximum, such as new GenericPoolContainer<T>(0), never
+            // takes from or adds to the queue here; each call builds a fresh object with no pool
             // handler.
-            if (_PoolMaximum == 0 && _PoolMaximum == 0)
+            if (_PoolMinimum == 0 && _PoolMaximum == 0)
             {
                 return CreateNewObject(null);
             }

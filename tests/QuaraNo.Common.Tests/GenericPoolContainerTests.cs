@@ -66,6 +66,31 @@ namespace QuaraNo.Common.Tests
         }
 
         [Fact]
+        public void UnboundedPoolReusesDisposedObjects()
+        {
+            GenericPoolContainer<TestItem> pool = new GenericPoolContainer<TestItem>();
+            TestItem first = pool.GetObject();
+            first.Value = "data";
+            first.Dispose();
+
+            TestItem again = pool.GetObject();
+            Assert.Same(first, again);
+            Assert.Null(again.Value);
+            Assert.True(again.HasPoolHandler);
+        }
+
+        [Fact]
+        public void PoolWithZeroMaximumHandsOutUnpooledObjects()
+        {
+            GenericPoolContainer<TestItem> pool = new GenericPoolContainer<TestItem>(0);
+            TestItem item = pool.GetObject();
+            Assert.False(item.HasPoolHandler);
+
+            item.Dispose();
+            Assert.Equal(0, pool.OnQueue);
+        }
+
+        [Fact]
         public void DisposeDetachesQueuedObjectsAndStopsReturns()
         {
             GenericPoolContainer<TestItem> pool = new GenericPoolContainer<TestItem>(2);
