@@ -60,14 +60,11 @@ namespace QuaraNo.Common.Pool
             {
                 _pool = new Queue<T>(_PoolMaximum);
 
-                // Pre-filling enqueues through AddToQueue, which also moves the returned and
-                // outside counters, so Outside starts negative by the minimum (e.g. minimum 10
-                // gives -10).
                 if (_PoolMinimum != 0 && _PoolMaximum != 0)
                 {
                     for (int i = 0; i < _PoolMinimum; i++)
                     {
-                        AddToQueue(CreateNewObject(this));
+                        _pool.Enqueue(CreateNewObject(this));
                     }
                 }
             }

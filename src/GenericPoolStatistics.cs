@@ -1,7 +1,7 @@
 namespace QuaraNo.Common.Pool
 {
     /// <summary>
-    /// Plain counter snapshot filled by GenericPoolContainer.Statistics; Outside may be negative.
+    /// Plain counter snapshot filled by GenericPoolContainer.Statistics.
     /// </summary>
     public class GenericPoolStatistics
     {

@@ -91,6 +91,23 @@ namespace QuaraNo.Common.Tests
         }
 
         [Fact]
+        public void PreFilledPoolStartsEvenAndKeepsItsMaximum()
+        {
+            GenericPoolContainer<TestItem> pool = new GenericPoolContainer<TestItem>(2, 3);
+            Assert.Equal(2, pool.OnQueue);
+            Assert.Equal(2, pool.Statistics.Created);
+            Assert.Equal(0, pool.Statistics.Outside);
+            Assert.Equal(0, pool.Statistics.Returned);
+
+            Assert.True(pool.GetObject().HasPoolHandler);
+            Assert.True(pool.GetObject().HasPoolHandler);
+            Assert.True(pool.GetObject().HasPoolHandler);
+            Assert.False(pool.GetObject().HasPoolHandler);
+            Assert.Equal(3, pool.Statistics.Outside);
+            Assert.Equal(1, pool.Statistics.Unhandled);
+        }
+
+        [Fact]
         public void DisposeDetachesQueuedObjectsAndStopsReturns()
         {
             GenericPoolContainer<TestItem> pool = new GenericPoolContainer<TestItem>(2);
