@@ -99,7 +99,7 @@ namespace QuaraNo.Common.Pool
 
                 // Only objects with a handler are counted as outside, matching the objects that
                 // can come back through ReturnToPool.
-                if (_t.HasPoolHandler == true)
+                if (_t != null && _t.HasPoolHandler == true)
                 {
                     Interlocked.Increment(ref _countOutside);
                 }
@@ -169,8 +169,8 @@ namespace QuaraNo.Common.Pool
         {
             lock (_pool)
             {
-                // Only add a single copy of the object
-                if (!_pool.Contains(t))
+                // Only add a single copy of the object, and none once the pool is disposed
+                if (_Disposing == false && !_pool.Contains(t))
                 {
                     Interlocked.Increment(ref _countReturned);
                     Interlocked.Decrement(ref _countOutside);
