@@ -1,61 +1,26 @@
+using QuaraNo.Common.Example;
 using QuaraNo.Common.Pool;
 using Xunit;
 
 namespace QuaraNo.Common.Tests
 {
     /// <summary>
-    /// A pooled type for the tests: it keeps its handler and hands itself back on Dispose.
-    /// </summary>
-    public class TestItem : PoolContainerObject<TestItem>
-    {
-        private ObjectPoolContainer<TestItem> _handler;
-
-        public string Value { get; set; }
-
-        public bool HasPoolHandler
-        {
-            get
-            {
-                return _handler != null;
-            }
-        }
-
-        public void SetPoolHandler(ObjectPoolContainer<TestItem> pool)
-        {
-            _handler = pool;
-        }
-
-        public void Clear()
-        {
-            Value = null;
-        }
-
-        public void Dispose()
-        {
-            if (_handler != null)
-            {
-                _handler.ReturnToPool(this);
-            }
-        }
-    }
-
-    /// <summary>
-    /// Tests of GenericPoolContainer through a caller's pooled type.
+    /// Tests of GenericPoolContainer through the example's pooled type.
     /// </summary>
     public class GenericPoolContainerTests
     {
         [Fact]
         public void PoolWithMaximumReusesClearedObjectsAndCountsUnhandled()
         {
-            GenericPoolContainer<TestItem> pool = new GenericPoolContainer<TestItem>(2);
-            TestItem first = pool.GetObject();
+            GenericPoolContainer<PooledItem> pool = new GenericPoolContainer<PooledItem>(2);
+            PooledItem first = pool.GetObject();
             first.Value = "data";
             first.Dispose();
             first.Dispose();
             Assert.Equal(1, pool.OnQueue);
             Assert.Equal(1, pool.Statistics.Returned);
 
-            TestItem again = pool.GetObject();
+            PooledItem again = pool.GetObject();
             Assert.Same(first, again);
             Assert.Null(again.Value);
             Assert.True(again.HasPoolHandler);
@@ -68,12 +33,12 @@ namespace QuaraNo.Common.Tests
         [Fact]
         public void UnboundedPoolReusesDisposedObjects()
         {
-            GenericPoolContainer<TestItem> pool = new GenericPoolContainer<TestItem>();
-            TestItem first = pool.GetObject();
+            GenericPoolContainer<PooledItem> pool = new GenericPoolContainer<PooledItem>();
+            PooledItem first = pool.GetObject();
             first.Value = "data";
             first.Dispose();
 
-            TestItem again = pool.GetObject();
+            PooledItem again = pool.GetObject();
             Assert.Same(first, again);
             Assert.Null(again.Value);
             Assert.True(again.HasPoolHandler);
@@ -82,8 +47,8 @@ namespace QuaraNo.Common.Tests
         [Fact]
         public void PoolWithZeroMaximumHandsOutUnpooledObjects()
         {
-            GenericPoolContainer<TestItem> pool = new GenericPoolContainer<TestItem>(0);
-            TestItem item = pool.GetObject();
+            GenericPoolContainer<PooledItem> pool = new GenericPoolContainer<PooledItem>(0);
+            PooledItem item = pool.GetObject();
             Assert.False(item.HasPoolHandler);
 
             item.Dispose();
@@ -93,7 +58,7 @@ namespace QuaraNo.Common.Tests
         [Fact]
         public void PreFilledPoolStartsEvenAndKeepsItsMaximum()
         {
-            GenericPoolContainer<TestItem> pool = new GenericPoolContainer<TestItem>(2, 3);
+            GenericPoolContainer<PooledItem> pool = new GenericPoolContainer<PooledItem>(2, 3);
             Assert.Equal(2, pool.OnQueue);
             Assert.Equal(2, pool.Statistics.Created);
             Assert.Equal(0, pool.Statistics.Outside);
@@ -110,9 +75,9 @@ namespace QuaraNo.Common.Tests
         [Fact]
         public void DisposeDetachesQueuedObjectsAndStopsReturns()
         {
-            GenericPoolContainer<TestItem> pool = new GenericPoolContainer<TestItem>(2);
-            TestItem queued = pool.GetObject();
-            TestItem outside = pool.GetObject();
+            GenericPoolContainer<PooledItem> pool = new GenericPoolContainer<PooledItem>(2);
+            PooledItem queued = pool.GetObject();
+            PooledItem outside = pool.GetObject();
             queued.Dispose();
 
             pool.Dispose();
