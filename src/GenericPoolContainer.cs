@@ -90,21 +90,21 @@ namespace QuaraNo.Common.Pool
             else
             {
                 // See if an object exists on the pool
-                T _t = GetFromPool();
+                T obj = GetFromPool();
 
-                if (_t == null)
+                if (obj == null)
                 {
-                    _t = CreateNewObject(this);
+                    obj = CreateNewObject(this);
                 }
 
                 // Only objects with a handler are counted as outside, matching the objects that
                 // can come back through ReturnToPool.
-                if (_t != null && _t.HasPoolHandler == true)
+                if (obj != null && obj.HasPoolHandler == true)
                 {
                     Interlocked.Increment(ref _countOutside);
                 }
 
-                return _t;
+                return obj;
             }
         }
 
@@ -142,7 +142,7 @@ namespace QuaraNo.Common.Pool
                 return default(T);
             }
 
-            T _T = Activator.CreateInstance<T>();
+            T obj = Activator.CreateInstance<T>();
 
             Interlocked.Increment(ref _objectsCreated);
 
@@ -150,11 +150,11 @@ namespace QuaraNo.Common.Pool
             {
                 if (_InfinitePool == true)
                 {
-                    _T.SetPoolHandler(poolHandler);
+                    obj.SetPoolHandler(poolHandler);
                 }
                 else if (this._PoolMaximum == 0 || _countOutside < this._PoolMaximum)
                 {
-                    _T.SetPoolHandler(poolHandler);
+                    obj.SetPoolHandler(poolHandler);
                 }
                 else
                 {
@@ -162,7 +162,7 @@ namespace QuaraNo.Common.Pool
                 }
             }
 
-            return _T;
+            return obj;
         }
 
         private void AddToQueue(T t)
